@@ -1,5 +1,4 @@
 using Camera.MAUI;
-using CommunityToolkit.Maui;
 using Microsoft.Maui.Controls;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;

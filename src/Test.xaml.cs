@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Maui;
 using static System.Net.Mime.MediaTypeNames;
 
