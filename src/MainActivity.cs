@@ -31,6 +31,7 @@ public class MainActivity : MauiAppCompatActivity
         // Firebase is initialized before base.OnCreate so the messaging service can rely on a
         // ready default app.
         FirebaseApp.InitializeApp(this);
+        GetFirebaseToken();
 
 
         // Request for notification permission if running on Android 13 or higher

@@ -10,7 +10,7 @@ namespace MauiCSharpInteropWebView.Platforms.Android
     {
         public void closeApplication()
         {
-
+            App.Current.Quit();
         }
     }
 }
