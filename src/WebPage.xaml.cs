@@ -305,6 +305,7 @@ public partial class WebPage : ContentPage
 
                     if (method.ToLower() == "startkycwizard")
                     {
+                        _mainPage.slBottom.IsVisible = true;
                         return;
                     }
                     if (method.ToLower() == "openurl" || method.ToLower() == "openbrowser")
