@@ -24,11 +24,11 @@ public class KycTests
     public void CamerasLoadedRestartsTheFirstCamera()
     {
         var camera = StartWizard().Page.FindByName<CameraView>("cameraView");
-        var back = new CameraInfo { Name = "back" };
+        var first = new CameraInfo();
 
-        camera.LoadCameras(back, new CameraInfo { Name = "front" });
+        camera.LoadCameras(first, new CameraInfo());
 
-        Assert.Same(back, camera.Running);
+        Assert.Same(first, camera.Running);
     }
 
     [Fact]

@@ -9,8 +9,6 @@ public enum ImageFormat { JPEG }
 
 public class CameraInfo
 {
-    public string Name { get; set; } = "";
-
     /// <summary>What the lens sees, as JPEG bytes.</summary>
     public byte[] Frame { get; set; } = [];
 }
