@@ -48,6 +48,7 @@ public partial class WebPage : ContentPage
         if (value == "")
         {
             await DisplayAlert("Scanner", "No barcode scanned!", "OK");
+            return;
         }
         else
         {
@@ -60,6 +61,7 @@ public partial class WebPage : ContentPage
     protected override void OnDisappearing()
     {
         base.OnDisappearing();
+        Connectivity.ConnectivityChanged -= Connectivity_ConnectivityChanged;
     }
     protected override bool OnBackButtonPressed()
     {
@@ -390,6 +392,7 @@ public partial class WebPage : ContentPage
         catch (Exception ex)
         {
             ex.ToString();
+            await DisplayAlert("Upload", "The document could not be uploaded.", "OK");
         }
         finally
         {
@@ -400,7 +403,7 @@ public partial class WebPage : ContentPage
     {
         if (imageSource == null) return "";
 
-        Stream stream = await ((IStreamImageSource)imageSource).GetStreamAsync(CancellationToken.None);
+        using Stream stream = await ((IStreamImageSource)imageSource).GetStreamAsync(CancellationToken.None);
         if (stream != null)
         {
             using (MemoryStream ms = new MemoryStream())
@@ -423,7 +426,7 @@ public partial class WebPage : ContentPage
                 FileTypes = FilePickerFileType.Images,
             });
             if (result == null) return;
-            var stream = await result.OpenReadAsync();
+            using var stream = await result.OpenReadAsync();
             imgID.Source = ImageSource.FromStream(() => stream);
 
             string s64 = await ConvertImageToBase64(imgID.Source);
@@ -436,6 +439,7 @@ public partial class WebPage : ContentPage
         catch (Exception ex)
         {
             ex.ToString();
+            await DisplayAlert("Upload", "The document could not be uploaded.", "OK");
         }
         finally
         {

@@ -25,7 +25,7 @@ public class PageTests
         WeakReferenceMessenger.Default.Send(new MyMessage(""));
 
         Assert.Equal(["WebApp.scanned('385123')"], web.Scripts.Skip(1));
-        Assert.Equal([("Barcode received", "arg=WebApp.scanned('385123')", "OK"), ("Scanner", "No barcode scanned!", "OK"), ("Barcode received", "arg=", "OK")],
+        Assert.Equal([("Barcode received", "arg=WebApp.scanned('385123')", "OK"), ("Scanner", "No barcode scanned!", "OK")],
             Phone.Current.Alerts.Select(alert => (alert.Title, alert.Message, alert.Cancel)));
     }
 
