@@ -17,13 +17,13 @@ namespace MauiCSharpInteropWebView
         void InitializeComponent()
         {
             this.SetValue(Shell.FlyoutBehaviorProperty, FlyoutBehavior.Disabled);
-            DataTemplate dataTemplate1 = new DataTemplate(typeof(WebPage));
-            ShellContent shellContent1 = new ShellContent();
-            shellContent1.SetValue(BaseShellItem.TitleProperty, "Home");
-            shellContent1.SetValue(ShellContent.ContentTemplateProperty, dataTemplate1);
-            shellContent1.Route = "WebPage";
-            (this.GetValue(Shell.ItemsProperty as BindableProperty) as IList<ShellItem>)!
-                .Add((ShellItem)shellContent1);
+            DataTemplate dataTemplate = new DataTemplate(typeof(WebPage));
+            ShellContent shellContent = new ShellContent();
+            shellContent.SetValue(BaseShellItem.TitleProperty, "Home");
+            shellContent.SetValue(ShellContent.ContentTemplateProperty, dataTemplate);
+            shellContent.Route = "WebPage";
+            (this.GetValue(Shell.ItemsProperty) as IList<ShellItem>)!
+                .Add(shellContent);
         }
     }
 }
