@@ -70,13 +70,13 @@ public partial class WebPage : ContentPage
             string sscript = "WebApp.getExitMobileApp()";
             string sret = await myHybridWebView.EvaluateJavaScriptAsync(sscript);
             sret = sret == null ? "" : sret;
-            if (sret.ToLower() == "true" || (iCanExit == 0 && sret.ToLower() != "false"))
+            if (sret.ToLower() == "true" || (iCanExit == DFN_NULL && sret.ToLower() != "false"))
             {
                 App.Current.Quit();
             }
             else
             {
-                iCanExit = 1;
+                iCanExit = DFN_STAY;
                 myHybridWebView.GoBack();
             }
         });
@@ -149,18 +149,18 @@ public partial class WebPage : ContentPage
 
     private async void myHybridWebView_Navigated(object sender, WebNavigatedEventArgs e)
     {
-        string googoo;
+        string sscript;
 
-        googoo = "window.MobileApp = ";
-        googoo += " {invokeMethodFromJavascript: function (methodName, methodData) {alert(methodName);}  ";
-        googoo += " };";
+        sscript = "window.MobileApp = ";
+        sscript += " {invokeMethodFromJavascript: function (methodName, methodData) {alert(methodName);}  ";
+        sscript += " };";
 
 
-        googoo = "window.MobileApp = ";
-        googoo += " {invokeMethodFromJavascript: function (methodName, methodData) { hybridWebViewHost.sendMessage(methodName, methodData);  }  ";
-        googoo += " };";
+        sscript = "window.MobileApp = ";
+        sscript += " {invokeMethodFromJavascript: function (methodName, methodData) { hybridWebViewHost.sendMessage(methodName, methodData);  }  ";
+        sscript += " };";
 
-        await myHybridWebView.EvaluateJavaScriptAsync(googoo);
+        await myHybridWebView.EvaluateJavaScriptAsync(sscript);
     }
 
     public sealed class MyJSInvokeTarget
@@ -173,8 +173,8 @@ public partial class WebPage : ContentPage
         {
             try
             {
-                var res = await biometric.GetAuthenticationStatusAsync(AuthenticatorStrength.Strong);
-                if (res == BiometricHwStatus.Success)
+                var status = await biometric.GetAuthenticationStatusAsync(AuthenticatorStrength.Strong);
+                if (status == BiometricHwStatus.Success)
                 {
                     var request = new AuthenticationRequest()
                     {
@@ -184,8 +184,8 @@ public partial class WebPage : ContentPage
                         AllowPasswordAuth = true
                     };
 
-                    var res2 = await biometric.AuthenticateAsync(request, CancellationToken.None);
-                    if (res2.Status == BiometricResponseStatus.Success)
+                    var response = await biometric.AuthenticateAsync(request, CancellationToken.None);
+                    if (response.Status == BiometricResponseStatus.Success)
                     {
                         await myHybridWebView.EvaluateJavaScriptAsync("WebApp.loginFromApp(" + JsonSerializer.Serialize(sguid ?? "") + ")");
                     }
@@ -300,7 +300,7 @@ public partial class WebPage : ContentPage
                         }
                         else
                         {
-                            WebPage.iCanExit = 1;
+                            WebPage.iCanExit = DFN_STAY;
                         }
                         return;
                     }
