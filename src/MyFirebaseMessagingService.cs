@@ -30,9 +30,6 @@ namespace MauiCSharpInteropWebView
 
             foreach (var data in message.Data)
             {
-                var key = data.Key;
-                var value = data.Value;
-
                 // The entry key is shown as the title and its value as the body.
                 SendNotification(data.Key, data.Value);
             }
